@@ -41,8 +41,8 @@ public static class GodTouch
         {
             if (Input.touchCount > 0)
             {
-                // Only the first touch counts. Stationary and Canceled come through as unnamed
-                // GodPhase values that no case matches.
+                // Only the first touch counts. Each TouchPhase value has the GodPhase of the same
+                // number and name.
                 return (GodPhase)Input.GetTouch(0).phase;
             }
         }
@@ -107,18 +107,3 @@ public static class GodTouch
     }
 }
 
-/// <summary>
-/// See TouchPhase.
-/// And this enum has not [Stationary].
-/// </summary>
-public enum GodPhase
-{
-    /// <summary>
-    /// Values equal TouchPhase numbers so a touch phase can be cast directly. 2 (Stationary) has no
-    /// name.
-    /// </summary>
-    None = -1,
-    Began = 0,
-    Moved = 1,
-    Ended = 3,
-}

@@ -57,7 +57,7 @@ public class SplashManager : MonoBehaviour
         StartCoroutine("GetJson");
     }
     /// <summary>
-    /// A network error falls back to the bundled CSV; a reply other than 200 loads nothing.
+    /// A network error or a reply other than 200 falls back to the bundled CSV.
     /// </summary>
     IEnumerator GetText()
     {
@@ -66,7 +66,7 @@ public class SplashManager : MonoBehaviour
         yield return request.Send();
 
         // エラーが起こったときの処理
-        if (request.isNetworkError)
+        if (request.isNetworkError || request.responseCode != 200)
         {
             Debug.Log(request.error);
             TextAsset csvFile = Resources.Load("csv/stagedata") as TextAsset;
@@ -96,9 +96,9 @@ public class SplashManager : MonoBehaviour
         if (request.isNetworkError)
         {
             Debug.Log(request.error);
-            TextAsset csvFile = Resources.Load("csv/stagedata") as TextAsset;
+            TextAsset csvFile = Resources.Load("json/ad") as TextAsset;
             Debug.Log("Json取得失敗");
-            // The fallback feeds the bundled stage CSV to the JSON reader.
+            // The fallback reads the bundled default ad flags.
             JsonRead(csvFile.text);
         }
         // 通信正しく行われたときの処理
@@ -109,7 +109,7 @@ public class SplashManager : MonoBehaviour
         }
         else
         {
-            TextAsset csvFile = Resources.Load("csv/stagedata") as TextAsset;
+            TextAsset csvFile = Resources.Load("json/ad") as TextAsset;
             Debug.Log("Json取得失敗");
             JsonRead(csvFile.text);
         }

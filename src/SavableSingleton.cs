@@ -1,0 +1,6 @@
+/// <summary>
+/// 保存できるシングルトンの基底クラス
+/// </summary>
+public class SavableSingleton<T>
+{
+}
