@@ -38,14 +38,24 @@ public abstract class Play
 
     protected static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
 
+    protected static AudioSource Bgm => UnityEngine.Object.FindObjectsOfType<AudioSource>().First(a => a.loop);
+
+    protected static AudioSource Se => UnityEngine.Object.FindObjectsOfType<AudioSource>().First(a => !a.loop);
+
+    protected static BlockObject[] Blocks => UnityEngine.Object.FindObjectsOfType<BlockObject>();
+
+    protected static int Filled => BoxModel.Instance.BoxFieldData.Cast<int>().Sum();
+
     protected static void Mouse(string command, Vector3 world)
     {
         var screen = Camera.main.WorldToScreenPoint(world);
         Run(FormattableString.Invariant($"{command} {screen.x} {screen.y}"));
     }
 
+    /// <summary>The puzzle for that stage, with the ad SDK initialised as at launch.</summary>
     protected static void OpenStage(int level, int stage)
     {
+        SingletonMonoBehaviour<AdManager>.Instance.Init();
         GameManager.StageLevel = level;
         GameManager.StageNumber = stage;
         Start("game");
@@ -56,24 +66,30 @@ public abstract class Play
         Utility.CsvBlockRead(Resources.Load<TextAsset>("csv/" + type + "_data").text);
 
     /// <summary>A cell of a field block of that type that no other block covers, so a press there picks that block.</summary>
-    static BlockMassObject Grip(int type) =>
+    protected static BlockMassObject Grip(int type) =>
         UnityEngine.Object.FindObjectsOfType<BlockMassObject>().FirstOrDefault(m =>
             m.transform.parent.GetComponent<BlockObject>().currentStatus == BlockObject.Status.Field &&
             m.transform.parent.GetComponent<SpriteRenderer>().sprite.name == type + "_image" &&
             Physics2D.OverlapPoint(m.transform.position, 512).transform.parent == m.transform.parent);
 
+    /// <summary>Where a block of that type sits when its shape's top-left is on the box cell (col, row).</summary>
+    protected static Vector3 Place(int type, int col, int row)
+    {
+        var shape = Shape(type);
+        return BoxModel.Instance.GetLeftTopMassPos() + new Vector3(0.56f * (col + (shape[0].Length - 1) / 2f), -0.56f * (row + (shape.Count - 1) / 2f));
+    }
+
+    /// <summary>The pointer that holds a block of that type at that place: the held block sits above it by half its height plus 0.3.</summary>
+    protected static Vector3 Pointer(int type, int col, int row) => Place(type, col, row) - new Vector3(0, Shape(type).Count * 0.28f + 0.3f);
+
     /// <summary>Drags a field block of that type and drops it with its shape's top-left on the box cell (col, row).</summary>
     protected static void Drag(int type, int col, int row)
     {
-        var shape = Shape(type);
-        var centre = BoxModel.Instance.GetLeftTopMassPos() + new Vector3(0.56f * (col + (shape[0].Length - 1) / 2f), -0.56f * (row + (shape.Count - 1) / 2f));
-        // The held block sits above the pointer by half its height plus 0.3.
-        var pointer = centre - new Vector3(0, shape.Count * 0.28f + 0.3f);
         Mouse("down", Grip(type).transform.position);
         Run("wait 0.2");
-        Mouse("move", pointer);
+        Mouse("move", Pointer(type, col, row));
         Run("wait 0.2");
-        Mouse("up", pointer);
+        Mouse("up", Pointer(type, col, row));
         Run("wait 0.1");
     }
 

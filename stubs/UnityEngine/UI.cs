@@ -125,6 +125,7 @@ namespace UnityEngine.Networking
                 responseCode = 404;
                 error = "HTTP/1.1 404 Not Found";
             }
+            Debug.Log("[Web] GET " + url + " -> " + (isNetworkError ? error : responseCode.ToString()));
             return new AsyncOperation { isDone = true };
         }
     }
