@@ -123,6 +123,8 @@ public static class Commands
             if (sprite != null && sprite.enabled) line += " sprite " + (sprite.sprite?.name ?? "-") + " alpha " + sprite.color.a;
             var button = go.GetComponent<Button>();
             if (button != null) line += button.enabled && button.interactable ? " button on" : " button off";
+            var particles = go.GetComponent<ParticleSystem>();
+            if (particles != null && particles.isPlaying) line += " particles playing";
             var canvasRenderer = go.GetComponent<CanvasRenderer>();
             if (canvasRenderer != null && canvasRenderer.GetAlpha() < 1) line += " alpha " + canvasRenderer.GetAlpha();
             Engine.Log("  " + line);

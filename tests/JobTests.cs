@@ -220,10 +220,7 @@ public class JobTests : Play
     [Fact]
     public void ResultShowsTheStageAndNextOpensTheNextStageOnceTheBannerLoads()
     {
-        ResultManager.CurrentLevel = GameManager.StageLevel = 1;
-        ResultManager.CurrentStage = GameManager.StageNumber = 3;
-        StageSelectManager.MaxStage = 21;
-        Start("Result");
+        OpenResult(1, 3);
         Assert.False(Find<Button>("NextButton").interactable);
         Assert.Equal("STAGE 3", Find<Text>("StageNumberText").text);
         Assert.Equal("se_clear", Se.clip.name);
@@ -237,16 +234,13 @@ public class JobTests : Play
     [Fact]
     public void ReviewDialogYesSavesTheNextLevelsReleaseAndOpensTheStoreNoCloses()
     {
-        ResultManager.CurrentLevel = 3;
-        ResultManager.CurrentStage = 5;
-        Start("Result");
+        OpenResult(3, 5);
         Assert.True(Find<Image>("base_popup").enabled);
         Run("click ReleaseYesButton");
         Assert.Equal(1, PlayerPrefs.GetInt(GlobalParams.SUPER_RELEASE_KEY));
         Assert.Contains("[OpenURL] http://play.google.com/store/apps/details", Log);
         Assert.False(Find<Image>("base_popup").enabled);
-        ResultManager.CurrentLevel = 4;
-        Start("Result");
+        OpenResult(4, 5);
         Run("click ReleaseNoButton");
         Assert.False(Find<Text>("popup_text2").enabled);
         Assert.Equal(0, PlayerPrefs.GetInt(GlobalParams.SPECIAL_RELEASE_KEY));
@@ -270,8 +264,7 @@ public class JobTests : Play
         Run("wait 2");
         Assert.InRange(Log.IndexOf("[IronSource] destroyBanner"), 0, Log.IndexOf("[IronSource] loadBanner BANNER BOTTOM"));
         Assert.Contains("InterstitialAdClosedEvent\n[IronSource] loadInterstitial", Log);
-        ResultManager.CurrentLevel = ResultManager.CurrentStage = 1;
-        Start("Result");
+        OpenResult(1, 1);
         Run("wait 0.1", "pause");
         Assert.Contains("[IronSource] loadBanner RECTANGLE BOTTOM", Log);
         Assert.Contains("[IronSource] onApplicationPause True", Log);

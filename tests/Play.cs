@@ -62,6 +62,15 @@ public abstract class Play
         Run("wait 0.1");
     }
 
+    /// <summary>The result screen after clearing that stage; level 1 has 21 stages.</summary>
+    protected static void OpenResult(int level, int stage)
+    {
+        ResultManager.CurrentLevel = GameManager.StageLevel = level;
+        ResultManager.CurrentStage = GameManager.StageNumber = stage;
+        StageSelectManager.MaxStage = 21;
+        Start("Result");
+    }
+
     protected static List<string[]> Shape(int type) =>
         Utility.CsvBlockRead(Resources.Load<TextAsset>("csv/" + type + "_data").text);
 

@@ -111,9 +111,7 @@ public class RuleTests : Play
     public void ReviewDialogShowsOnceForLevelsThreeToFiveFromStageFiveOutsideCamouflage(int level, int stage, bool camouflage, bool shown)
     {
         GlobalParams.IsCamouflage = camouflage;
-        ResultManager.CurrentLevel = level;
-        ResultManager.CurrentStage = stage;
-        Start("Result");
+        OpenResult(level, stage);
         Assert.Equal(shown, Find<Image>("base_popup").enabled);
         Start("Result");
         Assert.False(Find<Image>("base_popup").enabled);
@@ -122,10 +120,7 @@ public class RuleTests : Play
     [Fact]
     public void NextAfterTheLevelsLastStageOpensTheDifficultyScreen()
     {
-        ResultManager.CurrentLevel = GameManager.StageLevel = 1;
-        ResultManager.CurrentStage = GameManager.StageNumber = 21;
-        StageSelectManager.MaxStage = 21;
-        Start("Result");
+        OpenResult(1, 21);
         Run("wait 0.1", "click NextButton", "wait 1");
         Assert.Equal("Difficult", Engine.SceneName);
     }
@@ -162,11 +157,16 @@ public class RuleTests : Play
     public void LaunchFallsBackOnAReplyOtherThan200AndReadsAGoodReply()
     {
         var server = Directory.CreateTempSubdirectory().FullName;
-        Engine.SetServer(server);
-        GlobalParams.StageDatas.Clear();
-        Start("Splash");
-        Run("wait 2");
-        Assert.Equal("Title", Engine.SceneName);
+        void Launch()
+        {
+            Engine.SetServer(server);
+            GlobalParams.StageDatas.Clear();
+            Start("Splash");
+            Run("wait 2");
+            Assert.Equal("Title", Engine.SceneName);
+        }
+
+        Launch();
         Assert.Equal(82, GlobalParams.StageDatas.Count);
         // The server folder now holds the files the game asked for.
         foreach (Match asked in Regex.Matches(Log, @"GET \S+?//[^/]+/(\S+) -> 404"))
@@ -176,11 +176,7 @@ public class RuleTests : Play
             File.WriteAllText(file, file.EndsWith(".json") ? "{\"camouflage\": true, \"ranking\": true}" : "Stage,Num\n1,1,2,0\n");
         }
         Engine.Reset();
-        Engine.SetServer(server);
-        GlobalParams.StageDatas.Clear();
-        Start("Splash");
-        Run("wait 2");
-        Assert.Equal("Title", Engine.SceneName);
+        Launch();
         Assert.Equal(2, GlobalParams.StageDatas.Count);
     }
 }

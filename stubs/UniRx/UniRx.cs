@@ -129,37 +129,30 @@ namespace UniRx
         });
     }
 
-    /// <summary>A subscriber gets the current value at once, then each change.</summary>
-    public class ReactiveProperty<T> : IObservable<T>
+    /// <summary>A subscriber gets the current value at once, then each change; the same value again is no change.</summary>
+    public class BoolReactiveProperty : IObservable<bool>
     {
-        readonly List<IObserver<T>> observers = new List<IObserver<T>>();
-        T value;
+        readonly List<IObserver<bool>> observers = new List<IObserver<bool>>();
+        bool value;
 
-        public ReactiveProperty(T initialValue) => value = initialValue;
+        public BoolReactiveProperty(bool initialValue) => value = initialValue;
 
-        public T Value
+        public bool Value
         {
             get => value;
             set
             {
-                if (EqualityComparer<T>.Default.Equals(this.value, value)) return;
+                if (this.value == value) return;
                 this.value = value;
                 foreach (var observer in observers.ToArray()) observer.OnNext(value);
             }
         }
 
-        public IDisposable Subscribe(IObserver<T> observer)
+        public IDisposable Subscribe(IObserver<bool> observer)
         {
             observers.Add(observer);
             observer.OnNext(value);
             return new Disposable(() => observers.Remove(observer));
-        }
-    }
-
-    public class BoolReactiveProperty : ReactiveProperty<bool>
-    {
-        public BoolReactiveProperty(bool initialValue) : base(initialValue)
-        {
         }
     }
 }

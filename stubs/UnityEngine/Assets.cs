@@ -17,7 +17,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5;
-        public bool orthographic = true;
 
         /// <summary>The active camera tagged MainCamera.</summary>
         public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));

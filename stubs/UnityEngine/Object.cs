@@ -33,15 +33,13 @@ namespace UnityEngine
 
         public override int GetHashCode() => id;
 
-        public override string ToString() => name;
-
         public static GameObject Instantiate(GameObject original, Transform parent = null) =>
             Engine.Instantiate(original, parent, null);
 
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation, Transform parent = null) =>
             Engine.Instantiate(original, parent, position);
 
-        public static void Destroy(Object obj) => Engine.Destroy(obj is Component c ? c.gameObject : obj as GameObject);
+        public static void Destroy(GameObject obj) => Engine.Destroy(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -52,7 +50,7 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
 
         public static T[] FindObjectsOfType<T>() where T : Object =>
-            Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToArray();
+            Engine.objects.SelectMany(g => g.GetComponents<T>()).ToArray();
     }
 
     public sealed class GameObject : Object
@@ -60,7 +58,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal readonly Func<GameObject> prefab;
         internal bool dontDestroy;
-        bool active = true;
         internal event Action destroyedEvent;
 
         public string tag = "Untagged";
@@ -86,12 +83,6 @@ namespace UnityEngine
 
         public Transform transform => (Transform)components[0];
 
-        public bool activeSelf => active;
-
-        public bool activeInHierarchy => active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-
-        public void SetActive(bool value) => active = value;
-
         public T AddComponent<T>() where T : Component
         {
             var component = (T)Activator.CreateInstance(typeof(T), true);
@@ -110,8 +101,7 @@ namespace UnityEngine
 
         public bool CompareTag(string tag) => this.tag == tag;
 
-        public static GameObject Find(string name) =>
-            Engine.objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+        public static GameObject Find(string name) => Engine.objects.FirstOrDefault(g => g.name == name);
 
         internal void OnDestroyed(Action action)
         {
@@ -139,8 +129,6 @@ namespace UnityEngine
             set => gameObject.name = value;
         }
 
-        public string tag => gameObject.tag;
-
         public T GetComponent<T>() => gameObject.GetComponent<T>();
 
         public bool CompareTag(string tag) => gameObject.CompareTag(tag);
@@ -149,8 +137,6 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         public bool enabled = true;
-
-        public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
     }
 
     public class Coroutine
@@ -190,7 +176,7 @@ namespace UnityEngine
 
         public Transform parent => parentTransform;
 
-        public Transform root => parentTransform == null ? this : parentTransform.root;
+        internal Transform root => parentTransform == null ? this : parentTransform.root;
 
         public Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
 

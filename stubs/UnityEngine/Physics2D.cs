@@ -20,7 +20,7 @@ namespace UnityEngine
 
         internal abstract Vector2 HalfSize { get; }
 
-        internal bool Live => isActiveAndEnabled && !destroyed;
+        internal bool Live => enabled && !destroyed;
 
         public ColliderDistance2D Distance(Collider2D collider)
         {

@@ -53,8 +53,6 @@ namespace UnityEngine
     {
         public static int frameCount { get; internal set; }
 
-        public static float time => frameCount / (float)Engine.FrameRate;
-
         public static float deltaTime => 1f / Engine.FrameRate;
     }
 
