@@ -86,11 +86,10 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite { texture = texture, rect = rect, name = texture.name };
+            new Sprite { rect = rect, name = texture.name };
     }
 
     public class SpriteRenderer : Behaviour
