@@ -106,7 +106,7 @@ public static class Commands
         }
     }
 
-    /// <summary>What a person would see: each active object, what it shows, and the BGM.</summary>
+    /// <summary>What a person would see: each active object, what it shows, its scale and the fade, then the BGM and sound effect.</summary>
     static void Show()
     {
         Engine.Log("scene " + Engine.SceneName);
@@ -115,6 +115,7 @@ public static class Commands
         {
             var line = go.name + " at " + go.transform.position;
             if (camera != null) line += " screen " + (Vector2)camera.WorldToScreenPoint(go.transform.position);
+            if (go.transform.localScale.x != 1) line += " scale " + go.transform.localScale.x.ToString("F2", CultureInfo.InvariantCulture);
             var text = go.GetComponent<Text>();
             if (text != null && text.enabled) line += " text \"" + text.text + "\"";
             var image = go.GetComponent<Image>();
@@ -127,9 +128,13 @@ public static class Commands
             if (particles != null && particles.isPlaying) line += " particles playing";
             var canvasRenderer = go.GetComponent<CanvasRenderer>();
             if (canvasRenderer != null && canvasRenderer.GetAlpha() < 1) line += " alpha " + canvasRenderer.GetAlpha();
+            var fade = go.GetComponent<FadeManager>();
+            if (fade != null && fade.alpha > 0) line += " fade " + fade.alpha.ToString("F2", CultureInfo.InvariantCulture);
             Engine.Log("  " + line);
         }
         var bgm = UnityEngine.Object.FindObjectsOfType<AudioSource>().FirstOrDefault(a => a.loop);
         if (bgm != null) Engine.Log("BGM " + (bgm.isPlaying ? bgm.clip.name : "stopped") + " volume " + bgm.volume + (bgm.mute ? " muted" : ""));
+        var se = UnityEngine.Object.FindObjectsOfType<AudioSource>().FirstOrDefault(a => !a.loop);
+        if (se != null && se.isPlaying) Engine.Log("SE " + se.clip.name + (se.mute ? " muted" : ""));
     }
 }

@@ -133,12 +133,15 @@ public static class Scenes
 
     static void GodTouchesDemo()
     {
-        Common();
+        // Demo and ClickLongPressDrag work in screen pixels, so here one world unit is one pixel.
+        var camera = Common().camera;
+        camera.orthographicSize = Screen.height / 2f;
+        camera.transform.localPosition = new Vector3(Screen.width / 2f, Screen.height / 2f, -10);
         var demo = New("Demo").AddComponent<Demo>();
-        var move = New("Move");
+        var move = New("Move", null, Screen.width / 2, Screen.height * 2 / 3);
         move.AddComponent<SpriteRenderer>();
         demo.Move = move.transform;
-        var drag = New("LongPressDrag", null, 1, 1);
+        var drag = New("LongPressDrag", null, Screen.width / 2, Screen.height / 3);
         drag.AddComponent<SpriteRenderer>();
         demo.ClickLongPressDrag = drag.AddComponent<ClickLongPressDrag>();
     }

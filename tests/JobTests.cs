@@ -309,13 +309,14 @@ public class JobTests : Play
         Start("GodTouchesDemo");
         var move = GameObject.Find("Move").transform;
         var drag = GameObject.Find("LongPressDrag").transform;
+        var (home, dragHome) = (move.position, drag.position);
         Run("down 100 100", "move 200 300");
-        Assert.Equal(new Vector3(200, 300), move.position);
+        Assert.Equal(new Vector2(200, 300), (Vector2)Camera.main.WorldToScreenPoint(move.position));
         Run("up 200 300");
-        Assert.Equal(Vector3.zero, move.position);
+        Assert.Equal(home, move.position);
         Run("down 100 100", "wait 0.6", "move 150 120");
         Assert.True(drag.GetComponent<ClickLongPressDrag>().IsRunning);
-        Assert.Equal(new Vector3(51, 21), drag.position);
+        Assert.Equal(dragHome + new Vector3(50, 20), drag.position);
         Assert.Equal(new Vector3(100, 100), move.position);
         Run("up 150 120");
         Assert.False(drag.GetComponent<ClickLongPressDrag>().IsRunning);
