@@ -132,9 +132,10 @@ public static class Commands
             if (fade != null && fade.alpha > 0) line += " fade " + fade.alpha.ToString("F2", CultureInfo.InvariantCulture);
             Engine.Log("  " + line);
         }
-        var bgm = UnityEngine.Object.FindObjectsOfType<AudioSource>().FirstOrDefault(a => a.loop);
+        var sources = UnityEngine.Object.FindObjectsOfType<AudioSource>();
+        var bgm = sources.FirstOrDefault(a => a.loop);
         if (bgm != null) Engine.Log("BGM " + (bgm.isPlaying ? bgm.clip.name : "stopped") + " volume " + bgm.volume + (bgm.mute ? " muted" : ""));
-        var se = UnityEngine.Object.FindObjectsOfType<AudioSource>().FirstOrDefault(a => !a.loop);
+        var se = sources.FirstOrDefault(a => !a.loop);
         if (se != null && se.isPlaying) Engine.Log("SE " + se.clip.name + (se.mute ? " muted" : ""));
     }
 }
