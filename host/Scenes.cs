@@ -61,7 +61,6 @@ public static class Scenes
     {
         var (camera, scaler) = Common();
         var canvas = scaler.transform;
-        // The page text comes before the stage buttons, whose own StageNumberText the page code must not find.
         Text("StageNumberText", canvas, 0, -450).gameObject.AddComponent<CanvasRenderer>();
         var manager = New("StageSelectManager").AddComponent<StageSelectManager>();
         // The page's grid of buttons is centred at x = -1216 within baseObject.

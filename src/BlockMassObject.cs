@@ -89,6 +89,7 @@ public class BlockMassObject : MonoBehaviour {
         MainOtherCol = otherCols[0];
         var boxMassObj = MainOtherCol.GetComponent<BoxMassObject>();
         ColMassPos = boxMassObj.MassPos;
+        Status = boxMassObj.IsOverlap() ? MassStatus.Overlap : MassStatus.Single;
     }
 
     private void Update() {

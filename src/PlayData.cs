@@ -6,11 +6,12 @@ public class PlayData : SavableSingleton<PlayData>
     /// <summary>
     /// One record per stage: level, stage number and stars.
     /// </summary>
+    [System.Serializable]
     public struct Stage
     {
-        int level;
-        int stage;
-        int star;
+        public int level;
+        public int stage;
+        public int star;
     }
 
     public string playerName = string.Empty;

@@ -77,6 +77,7 @@ public class SplashManager : MonoBehaviour
         {
             Utility.CsvRead(request.downloadHandler.text);
         }
+        request.Dispose();
         // Whichever of the two downloads finishes last starts the title scene, so it starts only
         // once.
         isFinishCsvRead = true;
@@ -113,6 +114,7 @@ public class SplashManager : MonoBehaviour
             Debug.Log("Json取得失敗");
             JsonRead(csvFile.text);
         }
+        request.Dispose();
 
     }
 

@@ -23,6 +23,7 @@ public class StageSelectManager : MonoBehaviour {
     public GameObject StageButton;
 
     private bool isScroll = false;
+    private Text stageNumberText;
     [SerializeField]
     private CanvasScaler canvasScaler;
 
@@ -44,6 +45,8 @@ public class StageSelectManager : MonoBehaviour {
     void Start () {
         // Reset because the value is static and would otherwise grow on every visit.
         MaxStage = 0;
+        // The page text is found before the stage buttons, whose labels share its name.
+        stageNumberText = GameObject.Find("StageNumberText").GetComponent<Text>();
         StageDataRead();
         // Rounds up, e.g. 41 stages give (40/20)+1 = 3 pages; zero stages still give 1 page.
         maxPage = (MaxStage - 1) / 20 + 1;
@@ -108,7 +111,7 @@ public class StageSelectManager : MonoBehaviour {
         if (maxPage == 1)
         {
             GameObject.Find("StageNextButton").GetComponent<CanvasRenderer>().SetAlpha(0.0f);
-            GameObject.Find("StageNumberText").GetComponent<CanvasRenderer>().SetAlpha(0.0f);
+            stageNumberText.GetComponent<CanvasRenderer>().SetAlpha(0.0f);
         }
 
     }
@@ -234,7 +237,6 @@ public class StageSelectManager : MonoBehaviour {
     /// </summary>
     private void PageUpdate()
     {
-        Text stageNumberText = GameObject.Find("StageNumberText").GetComponent<Text>();
         stageNumberText.text = currentPage + " / " + maxPage;
         // Only the current page's buttons are scaled back to 2.4; others are left as they are.
         for (int i = 1; i <= 20; i++)

@@ -39,6 +39,16 @@ public class RuleTests : Play
         Run("wait 0.3");
         Assert.Equal(3, Filled);
         Assert.Equal(BlockObject.Status.Field, domino.currentStatus);
+        // Held across filled cell (1,0) and free cell (1,1), then moved below them: (1,0) is left and (1,1) now counts.
+        Mouse("down", Grip(2).transform.position);
+        Run("wait 0.2");
+        Mouse("move", Pointer(2, 1, 1) + new Vector3(0, 0.34f));
+        Run("wait 0.1");
+        Mouse("move", Pointer(2, 1, 1) - new Vector3(0, 0.26f));
+        Run("wait 0.2");
+        Mouse("up", Pointer(2, 1, 1) - new Vector3(0, 0.26f));
+        Run("wait 0.1");
+        Assert.Equal(5, Filled);
     }
 
     [Theory]

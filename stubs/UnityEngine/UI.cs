@@ -92,7 +92,7 @@ namespace UnityEngine.Networking
     }
 
     /// <summary>There is no network here: the game's server is the folder host names, and with none every request is a network error.</summary>
-    public class UnityWebRequest
+    public class UnityWebRequest : System.IDisposable
     {
         internal static string root;
         readonly string url;
@@ -127,5 +127,8 @@ namespace UnityEngine.Networking
             Debug.Log("[Web] GET " + url + " -> " + (isNetworkError ? error : responseCode.ToString()));
             return new AsyncOperation { isDone = true };
         }
+
+        /// <summary>Releases the downloaded text, as the engine releases the request's native buffers.</summary>
+        public void Dispose() => downloadHandler.text = null;
     }
 }
