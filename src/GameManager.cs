@@ -68,7 +68,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         hintCount -= 1;
 
         // ボタンのスプライト切り替え
-        Sprite btnSprite = (Sprite)Resources.Load<Sprite>("Textures/game/btn_hint_" + hintCount);
+        Sprite btnSprite = Resources.Load<Sprite>("Textures/game/btn_hint_" + hintCount);
         hintButton.image.sprite = btnSprite;
 
 
@@ -83,7 +83,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         GameObject block = Instantiate(Resources.Load<GameObject>("block/HintObject"));
 
         // 各ブロックの画像を取得
-        Sprite sprite = (Sprite)Resources.Load<Sprite>("block/" + blockType + "_image");
+        Sprite sprite = Resources.Load<Sprite>("block/" + blockType + "_image");
         block.GetComponent<SpriteRenderer>().sprite = sprite;
 
         var textAsset = Resources.Load<TextAsset>("csv/" + blockType + "_data"); // csvファイルを取得
@@ -267,7 +267,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
             GameObject block = Instantiate(Resources.Load("block/BlockObject") as GameObject);
 
             // 各ブロックの画像を取得
-            Sprite sprite = (Sprite)Resources.Load<Sprite>("block/" + blockType + "_image");
+            Sprite sprite = Resources.Load<Sprite>("block/" + blockType + "_image");
             block.GetComponent<SpriteRenderer>().sprite = sprite;
 
             var controller = block.GetComponent<BlockObject>();
