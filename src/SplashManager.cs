@@ -97,22 +97,21 @@ public class SplashManager : MonoBehaviour
         if (request.isNetworkError)
         {
             Debug.Log(request.error);
-            TextAsset csvFile = Resources.Load("json/ad") as TextAsset;
+            TextAsset jsonFile = Resources.Load("json/ad") as TextAsset;
             Debug.Log("Json取得失敗");
             // The fallback reads the bundled default ad flags.
-            JsonRead(csvFile.text);
+            JsonRead(jsonFile.text);
         }
         // 通信正しく行われたときの処理
         else if (request.responseCode == 200)
         {
-            string text = request.downloadHandler.text;
-            JsonRead(text);
+            JsonRead(request.downloadHandler.text);
         }
         else
         {
-            TextAsset csvFile = Resources.Load("json/ad") as TextAsset;
+            TextAsset jsonFile = Resources.Load("json/ad") as TextAsset;
             Debug.Log("Json取得失敗");
-            JsonRead(csvFile.text);
+            JsonRead(jsonFile.text);
         }
         request.Dispose();
 
