@@ -8,7 +8,7 @@ public class PrefsManager : SingletonMonoBehaviour<PrefsManager>
    /// Only a stored 1 means muted; a missing key or any other value reads as unmuted.
    /// </summary>
    public bool GetSoundMute() {
-        return PlayerPrefs.GetInt (SOUND_MUTE_KEY, 0) == 1 ? true : false;
+        return PlayerPrefs.GetInt (SOUND_MUTE_KEY, 0) == 1;
     }
 
     public void SetSoundMute(bool isMute) {

@@ -82,7 +82,7 @@ public class StageSelectManager : MonoBehaviour {
                 obj.transform.localPosition = imagePosition;
                 int stageNumber = i * 20 + j;
 
-                bool isStageRelease = (stageNumber < prevLockStageNumber || GlobalParams.isDebug)? true : false;
+                bool isStageRelease = stageNumber < prevLockStageNumber || GlobalParams.isDebug;
 
                 obj.GetComponent<StageButton>().Init(stars[stageNumber], stageNumber+1, isStageRelease);
                 obj.name = "button" + (stageNumber+1);
@@ -99,11 +99,11 @@ public class StageSelectManager : MonoBehaviour {
             jumpPage = 1;
         }
         // An extra invisible, zero-scale button is added with stage 0 and locked.
-        GameObject obj2 = Resources.Load("Prefabs/StageButton") as GameObject;
-        GameObject obj3 = Instantiate(obj2, baseObject.transform);
-        obj3.GetComponent<CanvasRenderer>().SetAlpha(0.0f);
-        obj3.GetComponent<Transform>().localScale = new Vector3(0, 0);
-        obj3.GetComponent<StageButton>().Init(0 , 0,false);
+        GameObject stageButtonPrefab = Resources.Load("Prefabs/StageButton") as GameObject;
+        GameObject hiddenButton = Instantiate(stageButtonPrefab, baseObject.transform);
+        hiddenButton.GetComponent<CanvasRenderer>().SetAlpha(0.0f);
+        hiddenButton.GetComponent<Transform>().localScale = new Vector3(0, 0);
+        hiddenButton.GetComponent<StageButton>().Init(0 , 0,false);
         PageUpdate();
         SelectButtonHide();
 
