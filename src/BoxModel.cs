@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -19,7 +18,7 @@ public class BoxModel : SingletonMonoBehaviour<BoxModel>
     {
         // The level number is cast straight into Level; a value with no case leaves BoxFieldData
         // null.
-        level = (Level)Enum.ToObject(typeof(Level), levelNum);
+        level = (Level)levelNum;
         switch (level)
         {
             case Level.easy:
